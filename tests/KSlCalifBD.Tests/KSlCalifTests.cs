@@ -21,10 +21,16 @@ namespace KSlCalifBD.Tests
 
     public class KSlCalifTests : IClassFixture<Servidor>
     {
-        private static KSlCalif Conectado(int puerto = Servidor.Puerto)
+        private static KSlCalif SinLogin(int puerto = Servidor.Puerto)
         {
             var calif = new KSlCalif();
             calif.Set_Appserver("localhost:" + puerto, "KSlCalifWCF");
+            return calif;
+        }
+
+        private static KSlCalif Conectado(int puerto = Servidor.Puerto)
+        {
+            var calif = SinLogin(puerto);
             object dataOut;
             string error;
             Assert.Equal(0, calif.ProgramLogin(new object[] { "ana" }, out dataOut, out error));
@@ -34,8 +40,7 @@ namespace KSlCalifBD.Tests
         [Fact]
         public void ProgramLogin_devuelve_el_usuario_o_el_error_del_servidor()
         {
-            var calif = new KSlCalif();
-            calif.Set_Appserver("localhost:" + Servidor.Puerto, "KSlCalifWCF");
+            var calif = SinLogin();
             object dataOut;
             string error;
 
@@ -157,8 +162,7 @@ namespace KSlCalifBD.Tests
         [Fact]
         public void Las_faltas_del_servidor_llegan_como_COMException()
         {
-            var sinLogin = new KSlCalif();
-            sinLogin.Set_Appserver("localhost:" + Servidor.Puerto, "KSlCalifWCF");
+            var sinLogin = SinLogin();
             object ownerData = null;
 
             var ex = Assert.Throws<COMException>(() => sinLogin.BuscarFechaServidor());
