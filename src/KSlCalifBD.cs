@@ -48,14 +48,11 @@ namespace KSlCalifBD
 
                 return result;
             }
-            catch (TimeoutException)
+            catch (TimeoutException ex)
             {
+                // El servidor pudo aplicar el delta: no se reenvía
                 this.InicializaServer();
-                var result = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (result == null)
-                    return System.DBNull.Value;
-
-                return result;
+                throw new COMException(ex.GetType().FullName + Message);
             }
             catch (Exception ex)
             {
@@ -492,14 +489,11 @@ namespace KSlCalifBD
                 pDataOUT = dataOUT;
                 return r;
             }
-            catch (TimeoutException)
+            catch (TimeoutException ex)
             {
+                // El servidor pudo ejecutar el SQL: no se reenvía
                 this.InicializaServer();
-                Object[] dataIN = (Object[])pDataIN;                
-                Object[] dataOUT;
-                var r = com.EjecutarSQL(dataIN, out dataOUT, out pStError);
-                pDataOUT = dataOUT;
-                return r;
+                throw new COMException(ex.GetType().FullName + "  " + Message);
             }
             catch (Exception ex)
             {

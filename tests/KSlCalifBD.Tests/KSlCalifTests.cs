@@ -180,13 +180,20 @@ namespace KSlCalifBD.Tests
             var calif = Conectado(puerto);
             object dataOut, ownerData = null, param = "x";
             string error;
-            int recsOut;
+            int recsOut, errorCount;
             try
             {
+                // Con Mono la conexión perdida llega como TimeoutException: vuelve a conectar, sin reenviar
                 host.Abort();
                 host = ServicioKSlCalif.Abrir(puerto);
+                Assert.Throws<COMException>(() => calif.EjecutarSQL(new object[] { "select 1" }, out dataOut, out error));
                 Assert.Equal(1, calif.EjecutarSQL(new object[] { "select 1" }, out dataOut, out error));
                 Assert.Equal(new object[] { "", "select 1" }, (object[])dataOut);
+
+                host.Abort();
+                host = ServicioKSlCalif.Abrir(puerto);
+                Assert.Throws<COMException>(() => calif.AS_ApplyUpdates("dsA", "delta", 0, out errorCount, ref ownerData));
+                Assert.Equal("delta", calif.AS_ApplyUpdates("dsA", "delta", 0, out errorCount, ref ownerData));
 
                 host.Abort();
                 host = ServicioKSlCalif.Abrir(puerto);
