@@ -9,7 +9,7 @@ namespace KactusDiscovery
 
         public ServiceWrapper(string server, string service)
         {
-            var binding = new NetTcpBinding(SecurityMode.None);
+            var binding = new NetTcpBinding(SecurityMode.Transport);
             var factory = new ChannelFactory<T>(binding, new EndpointAddress("net.tcp://" + server + "/" + service));
             Channel = factory.CreateChannel();
         }

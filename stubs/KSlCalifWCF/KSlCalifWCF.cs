@@ -28,7 +28,7 @@ namespace KSlCalifWCF
         public static ServiceHost Abrir(int puerto)
         {
             var host = new ServiceHost(typeof(ServicioKSlCalif));
-            host.AddServiceEndpoint(typeof(IKSlCalifWCF), new NetTcpBinding(SecurityMode.None), "net.tcp://localhost:" + puerto + "/KSlCalifWCF");
+            host.AddServiceEndpoint(typeof(IKSlCalifWCF), new NetTcpBinding(SecurityMode.Transport), "net.tcp://localhost:" + puerto + "/KSlCalifWCF");
             host.Open();
             return host;
         }
