@@ -279,15 +279,15 @@ namespace KSlCalifBD
             }
             catch (CommunicationException ex)
             {
-                p_data_out = (Object)0;
+                p_data_out = 0;
                 p_txtError = ex.Message;
-                return (Int32)0;
+                return 0;
             }
             catch (TimeoutException ex)
             {
-                p_data_out = (Object)0;
+                p_data_out = 0;
                 p_txtError = ex.Message;
-                return (Int32)0;
+                return 0;
             }
             catch (Exception ex)
             {
@@ -417,8 +417,7 @@ namespace KSlCalifBD
             try
             {
                 Object[] dataIN = (Object[])pDataIN;
-                var r = com.GenerarRMT(dataIN);
-                return r;
+                return com.GenerarRMT(dataIN);
             }
             catch (FaultException ex)
             {
